@@ -74,11 +74,11 @@ namespace HttpRequests
 			request.Method = "HEAD";
 			try {
 				var reader = new System.IO.StreamReader (request.GetResponse ().GetResponseStream (), TextEncoding);
-				result.OgJLGFYMl = reader.ReadToEnd ();
-				result.no14eXQhr = 1;
+				result.ErrorMessage = reader.ReadToEnd ();
+				result.Status = 1;
 			} catch (Exception ex) {
-				result.no14eXQhr = 0;
-				result.OgJLGFYMl = "错误:" + ex.Message;
+				result.Status = 0;
+				result.ErrorMessage = "错误:" + ex.Message;
 			}
 			return result;
 		}
@@ -92,11 +92,11 @@ namespace HttpRequests
 			request.Method = "GET";
 			try {
 				var reader = new System.IO.StreamReader (request.GetResponse ().GetResponseStream (), TextEncoding);
-				result.OgJLGFYMl = reader.ReadToEnd ();
-				result.no14eXQhr = 1;
+				result.ErrorMessage = reader.ReadToEnd ();
+				result.Status = 1;
 			} catch (Exception ex) {
-				result.no14eXQhr = 0;
-				result.OgJLGFYMl = "错误:" + ex.Message;
+				result.Status = 0;
+				result.ErrorMessage = "错误:" + ex.Message;
 			}
 			return result;
 		}
@@ -119,11 +119,11 @@ namespace HttpRequests
 				requestStream.Write (data, 0, data.Length);
 				requestStream.Close ();
 				reader = new System.IO.StreamReader (request.GetResponse ().GetResponseStream (), TextEncoding);
-				result.OgJLGFYMl = reader.ReadToEnd ();
-				result.no14eXQhr = 1;
+				result.ErrorMessage = reader.ReadToEnd ();
+				result.Status = 1;
 			} catch (Exception ex) {
-				result.no14eXQhr = 0;
-				result.OgJLGFYMl = "错误:" + ex.Message;
+				result.Status = 0;
+				result.ErrorMessage = "错误:" + ex.Message;
 			}
 			return result;
 		}
@@ -150,13 +150,13 @@ namespace HttpRequests
 				response = (HttpWebResponse)request.GetResponse ();
 				// ResponseUri is the address the final response came from, so it can differ from
 				// url after a redirect.
-				result.WDEDCf6U2 = response.ResponseUri.ToString ();
+				result.FilePath = response.ResponseUri.ToString ();
 				reader = new System.IO.StreamReader (response.GetResponseStream (), TextEncoding);
-				result.OgJLGFYMl = reader.ReadToEnd ();
-				result.no14eXQhr = 1;
+				result.ErrorMessage = reader.ReadToEnd ();
+				result.Status = 1;
 			} catch (Exception ex) {
-				result.no14eXQhr = 0;
-				result.OgJLGFYMl = "错误:" + ex.Message;
+				result.Status = 0;
+				result.ErrorMessage = "错误:" + ex.Message;
 			}
 			return result;
 		}
@@ -215,10 +215,10 @@ namespace HttpRequests
 				}
 				fileStream.Close ();
 				responseStream.Close ();
-				// On failure no14eXQhr keeps its default value, and only the message is set.
-				result.no14eXQhr = 1;
+				// On failure Status keeps its default value, and only the message is set.
+				result.Status = 1;
 			} catch (Exception ex) {
-				result.OgJLGFYMl = "错误：" + ex.Message;
+				result.ErrorMessage = "错误：" + ex.Message;
 			}
 			return result;
 		}
