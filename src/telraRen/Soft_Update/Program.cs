@@ -10,7 +10,7 @@ namespace telraRen.Soft_Update {
         static void Main() {
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
-            Application.Run(new frmMain());
+            Application.Run(new SoftwareUpdater.UpdateForm());
         }
     }
 }

@@ -3,9 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Threading;
 using System.Windows.Forms;
-using telraRen.Cur;
-using telraRen.Cur.FIL;
-using telraRen.Cur.NET;
+using HttpRequests;
+using SoftwareUpdater;
 
 namespace telraRen.Soft_Update
 {
@@ -14,28 +13,28 @@ namespace telraRen.Soft_Update
         internal frmMain() {
             InitializeComponent();
         }
-        private UmXml umx;
+        private UpdateManifest umx;
         private bool odowned = false;
         private List<string[]> udown = new List<string[]>();
         private void frmMain_Load(object sender, EventArgs e) {
-            Pub.AppPath = Application.StartupPath;
-            if (Pub.AppPath.Substring(Pub.AppPath.Length - 1, 1) != "\\") Pub.AppPath += "\\";
+            AppConfig.Current.AppPath = Application.StartupPath;
+            if (AppConfig.Current.AppPath.Substring(AppConfig.Current.AppPath.Length - 1, 1) != "\\") AppConfig.Current.AppPath += "\\";
             string str = System.Environment.CommandLine;
             int ist = str.IndexOf("-run ");
             if (ist > -1) {
                 string lfile = str.Substring(ist + 5, str.Length - ist - 5);
                 if (lfile != "") {
-                    if (lfile.IndexOf(":") == -1) lfile = Pub.AppPath + lfile;
+                    if (lfile.IndexOf(":") == -1) lfile = AppConfig.Current.AppPath + lfile;
                     if (File.Exists(lfile) == false) { lNoRun.Text = "更新配置文件没有找到!"; return; }
-                    umx = new UmXml(lfile);
-                    lTitle.Text = umx.name + " 最新版本:" + umx.ver;
-                    txtBody.Text = "[以下为的最新升级信息]---------------------\r\n" + umx.hist;
-                    for (int uxl = 0; uxl < umx.downs.Count; uxl++) {
-                        string[] tds = umx.downs[uxl].Split("|".ToCharArray());
+                    umx = new UpdateManifest(lfile);
+                    lTitle.Text = umx.SoftwareName + " 最新版本:" + umx.LatestVersion;
+                    txtBody.Text = "[以下为的最新升级信息]---------------------\r\n" + umx.Description;
+                    for (int uxl = 0; uxl < umx.Downloads.Count; uxl++) {
+                        string[] tds = umx.Downloads[uxl].Split("|".ToCharArray());
                         cboDown.Items.Add(tds[0]);
                     }
                     int dxl = 0;
-                    if (umx.sel != "") dxl = Convert.ToInt32(umx.sel) - 1;
+                    if (umx.DefaultIndex != "") dxl = Convert.ToInt32(umx.DefaultIndex) - 1;
                     cboDown.SelectedIndex = dxl;
                     lNoRun.Visible = false; gbDown.Enabled = true;
                 }
@@ -54,7 +53,7 @@ namespace telraRen.Soft_Update
         }
         private void btnDown_Click(object sender, EventArgs e) {
             #region exec是否被占用
-            FileInfo fmif = new FileInfo(umx.exec);
+            FileInfo fmif = new FileInfo(umx.MainFile);
             if(fmif.Exists) {
                 try {
                     FileStream ofs = fmif.OpenWrite(); ofs.Close();
@@ -64,38 +63,38 @@ namespace telraRen.Soft_Update
             }
             #endregion
             txtBody.Enabled = false; gbDown.Enabled = false;
-            udown = getOrderList(umx.downs, cboDown.SelectedIndex);
+            udown = getOrderList(umx.Downloads, cboDown.SelectedIndex);
             Thread t = new Thread(new ThreadStart(Thread_Download));
             t.Priority = ThreadPriority.Highest; t.IsBackground = false; t.Start();
         }
 
         private void Thread_Download() {
-            HttpEx XX = new HttpEx();
-            HttpFile ft = new HttpFile(); ft.OnDown += new HttpFile.Event_OnDown(odown);
+            HttpScraper XX = new HttpScraper();
+            FileDownloader ft = new FileDownloader(); ft.ProgressChanged += new FileDownloader.ProgressHandler(odown);
             string msg = ""; 
             #region downloadfile
-            UA_RetStr u = new UA_RetStr();
+            UploadModels.DownloadResult u = new UploadModels.DownloadResult();
             while (udown.Count > 0) { 
                 string x = udown[0][1]; udown.RemoveAt(0);
-                if (XX.httpGet(x).State == 0) continue;
-                ft.FileUrl = x; u = ft.downToPath(Pub.AppPath); if (u.State == 1) {
+                if (XX.Get(x).Status == 0) continue;
+                ft.SetUrl(x); u = ft.Download(AppConfig.Current.AppPath); if (u.Status == 1) {
                     //强制结束进度
                     if (this.InvokeRequired) { Invoke((MethodInvoker)delegate() { pbDef.Value = 100; }); }
                     //解压数据
-                    PackFileDec pfd = new PackFileDec(u.Str, umx.path); pfd.Dec();
+                    PatchApplier pfd = new PatchApplier(u.FilePath, umx.InstallPath); pfd.Apply();
                     odowned = true;
                     msg = lTitle.Text + "\r\n\r\n已经升级成功,请重新打开此软件......";
                     break;
                 } else {
-                    msg = u.Message;
+                    msg = u.ErrorMessage;
                 }
             }
             #endregion
             #region finally
             bool flag = true;
             if (flag) {
-                if (File.Exists(u.Str)) File.Delete(u.Str);
-                if (File.Exists(umx.xfile)) File.Delete(umx.xfile);
+                if (File.Exists(u.FilePath)) File.Delete(u.FilePath);
+                if (File.Exists(umx.ConfigFile)) File.Delete(umx.ConfigFile);
             }
             MessageBox.Show(msg, "更新情况", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             Application.Exit();
