@@ -93,6 +93,7 @@ namespace HttpRequests
 			try {
 				var reader = new System.IO.StreamReader (request.GetResponse ().GetResponseStream (), TextEncoding);
 				result.ErrorMessage = reader.ReadToEnd ();
+				reader.Close ();
 				result.Status = 1;
 			} catch (Exception ex) {
 				result.Status = 0;
@@ -120,6 +121,7 @@ namespace HttpRequests
 				requestStream.Close ();
 				reader = new System.IO.StreamReader (request.GetResponse ().GetResponseStream (), TextEncoding);
 				result.ErrorMessage = reader.ReadToEnd ();
+				reader.Close ();
 				result.Status = 1;
 			} catch (Exception ex) {
 				result.Status = 0;
@@ -153,6 +155,7 @@ namespace HttpRequests
 				result.FilePath = response.ResponseUri.ToString ();
 				reader = new System.IO.StreamReader (response.GetResponseStream (), TextEncoding);
 				result.ErrorMessage = reader.ReadToEnd ();
+				reader.Close ();
 				result.Status = 1;
 			} catch (Exception ex) {
 				result.Status = 0;
