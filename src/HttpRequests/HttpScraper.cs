@@ -57,11 +57,7 @@ namespace HttpRequests
 			if (Proxy != null) {
 				request.Proxy = Proxy;
 			}
-			// When KeepAlive is false, the request keeps its framework default rather than being
-			// set to false.
-			if (KeepAlive) {
-				request.KeepAlive = true;
-			}
+			request.KeepAlive = KeepAlive;
 			return;
 		}
 		public HttpModels.CheckResult SendHead (string url)
@@ -75,6 +71,7 @@ namespace HttpRequests
 			try {
 				var reader = new System.IO.StreamReader (request.GetResponse ().GetResponseStream (), TextEncoding);
 				result.ErrorMessage = reader.ReadToEnd ();
+				reader.Close ();
 				result.Status = 1;
 			} catch (Exception ex) {
 				result.Status = 0;
@@ -86,16 +83,20 @@ namespace HttpRequests
 		{
 			HttpModels.CheckResult result;
 			var request = default(HttpWebRequest);
+			var reader = default(System.IO.StreamReader);
 			result = new HttpModels.CheckResult ();
 			request = (HttpWebRequest)WebRequest.Create (url);
 			ConfigureRequest (request);
 			request.Method = "GET";
 			try {
-				var reader = new System.IO.StreamReader (request.GetResponse ().GetResponseStream (), TextEncoding);
+				reader = new System.IO.StreamReader (request.GetResponse ().GetResponseStream (), TextEncoding);
 				result.ErrorMessage = reader.ReadToEnd ();
 				reader.Close ();
 				result.Status = 1;
 			} catch (Exception ex) {
+				if (reader != null) {
+					reader.Close ();
+				}
 				result.Status = 0;
 				result.ErrorMessage = "错误:" + ex.Message;
 			}
@@ -124,6 +125,9 @@ namespace HttpRequests
 				reader.Close ();
 				result.Status = 1;
 			} catch (Exception ex) {
+				if (reader != null) {
+					reader.Close ();
+				}
 				result.Status = 0;
 				result.ErrorMessage = "错误:" + ex.Message;
 			}
@@ -158,6 +162,9 @@ namespace HttpRequests
 				reader.Close ();
 				result.Status = 1;
 			} catch (Exception ex) {
+				if (response != null) {
+					response.Close ();
+				}
 				result.Status = 0;
 				result.ErrorMessage = "错误:" + ex.Message;
 			}
@@ -189,6 +196,9 @@ namespace HttpRequests
 				}
 				responseStream.Close ();
 			} catch {
+				if (responseStream != null) {
+					responseStream.Close ();
+				}
 			}
 			return memory;
 		}
@@ -221,6 +231,12 @@ namespace HttpRequests
 				// On failure Status keeps its default value, and only the message is set.
 				result.Status = 1;
 			} catch (Exception ex) {
+				if (fileStream != null) {
+					fileStream.Close ();
+				}
+				if (responseStream != null) {
+					responseStream.Close ();
+				}
 				result.ErrorMessage = "错误：" + ex.Message;
 			}
 			return result;

@@ -1,5 +1,8 @@
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Text;
+using System.Threading;
 using HttpRequests;
 using Xunit;
 
@@ -73,6 +76,27 @@ namespace Soft_Update.Tests
                 Assert.False(File.Exists(path));
                 Assert.Equal(0, scraper.DownloadBytes(server.Url + "missing").Length);
             }
+        }
+
+        [Fact]
+        public void ADownloadCutOffMidwayFailsAndLeavesTheFileFree()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            new Thread(() =>
+            {
+                // Sends part of a 100-byte chunk, then closes the connection.
+                using (Socket client = listener.AcceptSocket())
+                {
+                    client.Receive(new byte[4096]);
+                    client.Send(Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nTransfer-Encoding: chunked\r\n\r\n64\r\npart"));
+                }
+            }) { IsBackground = true }.Start();
+            string path = Path.GetTempFileName();
+            HttpModels.CheckResult file = new HttpScraper().DownloadFile("http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/", path);
+            listener.Stop();
+            Assert.Equal(0, file.Status);
+            File.Open(path, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Close();
         }
     }
 }
