@@ -148,11 +148,11 @@ namespace SoftwareUpdater
 					{
 						new PatchApplier(result.FilePath, manifest.InstallPath).Apply();
 						patched = true;
-						text = "恭喜," + lTitle.Text + "已经升级成功。";
+						text = "恭喜," + manifest.SoftwareName + " 最新版本:" + manifest.LatestVersion + "已经升级成功。";
 					}
 					catch
 					{
-						text = "提示," + lTitle.Text + "已经升级完毕。 ";
+						text = "提示," + manifest.SoftwareName + " 最新版本:" + manifest.LatestVersion + "已经升级完毕。 ";
 					}
 				}
 				else

@@ -83,7 +83,7 @@ namespace telraRen.Soft_Update
                     //解压数据
                     PatchApplier pfd = new PatchApplier(u.FilePath, umx.InstallPath); pfd.Apply();
                     odowned = true;
-                    msg = lTitle.Text + "\r\n\r\n已经升级成功,请重新打开此软件......";
+                    msg = umx.SoftwareName + " 最新版本:" + umx.LatestVersion + "\r\n\r\n已经升级成功,请重新打开此软件......";
                     break;
                 } else {
                     msg = u.ErrorMessage;
