@@ -130,6 +130,7 @@ namespace SoftwareUpdater
 			FileDownloader downloader = new FileDownloader();
 			downloader.ProgressChanged += new FileDownloader.ProgressHandler(OnProgress);
 			string text = "";
+			string title = manifest.SoftwareName + " 最新版本:" + manifest.LatestVersion;
 			UploadModels.DownloadResult result = new UploadModels.DownloadResult();
 			while (downloadList.Count > 0)
 			{
@@ -148,11 +149,11 @@ namespace SoftwareUpdater
 					{
 						new PatchApplier(result.FilePath, manifest.InstallPath).Apply();
 						patched = true;
-						text = "恭喜," + manifest.SoftwareName + " 最新版本:" + manifest.LatestVersion + "已经升级成功。";
+						text = "恭喜," + title + "已经升级成功。";
 					}
 					catch
 					{
-						text = "提示," + manifest.SoftwareName + " 最新版本:" + manifest.LatestVersion + "已经升级完毕。 ";
+						text = "提示," + title + "已经升级完毕。 ";
 					}
 				}
 				else
