@@ -6,13 +6,13 @@ namespace HttpRequests
 	public static class HttpModels
 	{
 		/// <summary>
-		/// Status is 1 on success and 0 on failure; ErrorMessage holds the response text on
+		/// Status is 1 on success and 0 on failure; Message holds the response text on
 		/// success and the error on failure.
 		/// </summary>
 		public class CheckResult
 		{
 			public int Status;
-			public string ErrorMessage;
+			public string Message;
 		}
 	}
 }

@@ -70,12 +70,12 @@ namespace HttpRequests
 			request.Method = "HEAD";
 			try {
 				var reader = new System.IO.StreamReader (request.GetResponse ().GetResponseStream (), TextEncoding);
-				result.ErrorMessage = reader.ReadToEnd ();
+				result.Message = reader.ReadToEnd ();
 				reader.Close ();
 				result.Status = 1;
 			} catch (Exception ex) {
 				result.Status = 0;
-				result.ErrorMessage = "错误:" + ex.Message;
+				result.Message = "错误:" + ex.Message;
 			}
 			return result;
 		}
@@ -90,7 +90,7 @@ namespace HttpRequests
 			request.Method = "GET";
 			try {
 				reader = new System.IO.StreamReader (request.GetResponse ().GetResponseStream (), TextEncoding);
-				result.ErrorMessage = reader.ReadToEnd ();
+				result.Message = reader.ReadToEnd ();
 				reader.Close ();
 				result.Status = 1;
 			} catch (Exception ex) {
@@ -98,7 +98,7 @@ namespace HttpRequests
 					reader.Close ();
 				}
 				result.Status = 0;
-				result.ErrorMessage = "错误:" + ex.Message;
+				result.Message = "错误:" + ex.Message;
 			}
 			return result;
 		}
@@ -121,7 +121,7 @@ namespace HttpRequests
 				requestStream.Write (data, 0, data.Length);
 				requestStream.Close ();
 				reader = new System.IO.StreamReader (request.GetResponse ().GetResponseStream (), TextEncoding);
-				result.ErrorMessage = reader.ReadToEnd ();
+				result.Message = reader.ReadToEnd ();
 				reader.Close ();
 				result.Status = 1;
 			} catch (Exception ex) {
@@ -129,7 +129,7 @@ namespace HttpRequests
 					reader.Close ();
 				}
 				result.Status = 0;
-				result.ErrorMessage = "错误:" + ex.Message;
+				result.Message = "错误:" + ex.Message;
 			}
 			return result;
 		}
@@ -158,7 +158,7 @@ namespace HttpRequests
 				// url after a redirect.
 				result.FilePath = response.ResponseUri.ToString ();
 				reader = new System.IO.StreamReader (response.GetResponseStream (), TextEncoding);
-				result.ErrorMessage = reader.ReadToEnd ();
+				result.Message = reader.ReadToEnd ();
 				reader.Close ();
 				result.Status = 1;
 			} catch (Exception ex) {
@@ -166,7 +166,7 @@ namespace HttpRequests
 					response.Close ();
 				}
 				result.Status = 0;
-				result.ErrorMessage = "错误:" + ex.Message;
+				result.Message = "错误:" + ex.Message;
 			}
 			return result;
 		}
@@ -237,7 +237,7 @@ namespace HttpRequests
 				if (responseStream != null) {
 					responseStream.Close ();
 				}
-				result.ErrorMessage = "错误：" + ex.Message;
+				result.Message = "错误：" + ex.Message;
 			}
 			return result;
 		}

@@ -23,7 +23,7 @@ namespace SoftwareUpdater
 
 		/// <summary>
 		/// folder ends in a separator, as the callers' paths do. Status is 1 and FilePath the saved
-		/// file on success; Status 0 and ErrorMessage on failure.
+		/// file on success; Status 0 and Message on failure.
 		/// </summary>
 		public UploadModels.DownloadResult Download(string folder)
 		{
@@ -54,7 +54,7 @@ namespace SoftwareUpdater
 			catch (Exception ex)
 			{
 				result.Status = 0;
-				result.ErrorMessage = "错误:" + ex.Message;
+				result.Message = "错误:" + ex.Message;
 			}
 			return result;
 		}

@@ -158,7 +158,7 @@ namespace SoftwareUpdater
 				}
 				else
 				{
-					text = "下载失败," + result.ErrorMessage;
+					text = "下载失败," + result.Message;
 				}
 				break;
 			}

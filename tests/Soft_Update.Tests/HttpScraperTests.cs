@@ -33,14 +33,14 @@ namespace Soft_Update.Tests
                 var scraper = new HttpScraper(Encoding.ASCII) { Timeout = 5000 };
                 HttpModels.CheckResult head = scraper.SendHead(server.Url);
                 Assert.Equal(1, head.Status);
-                Assert.Equal("", head.ErrorMessage);
+                Assert.Equal("", head.Message);
                 HttpModels.CheckResult get = scraper.Get(server.Url);
                 Assert.Equal(1, get.Status);
-                Assert.Equal("GET  ", get.ErrorMessage);
-                Assert.Equal("POST application/x-www-form-urlencoded a=1&b=2", scraper.Post(server.Url, "a=1&b=2").ErrorMessage);
+                Assert.Equal("GET  ", get.Message);
+                Assert.Equal("POST application/x-www-form-urlencoded a=1&b=2", scraper.Post(server.Url, "a=1&b=2").Message);
                 UploadModels.DownloadResult upload = scraper.Upload(server.Url + "up", Encoding.ASCII.GetBytes("part"));
                 Assert.Equal(1, upload.Status);
-                Assert.Equal("POST multipart/form-data; boundary=---------------------------7d82af228002fc part", upload.ErrorMessage);
+                Assert.Equal("POST multipart/form-data; boundary=---------------------------7d82af228002fc part", upload.Message);
                 Assert.Equal(server.Url + "up", upload.FilePath);
             }
         }
@@ -67,12 +67,12 @@ namespace Soft_Update.Tests
                 var scraper = new HttpScraper();
                 HttpModels.CheckResult get = scraper.Get(server.Url + "missing");
                 Assert.Equal(0, get.Status);
-                Assert.StartsWith("错误", get.ErrorMessage);
-                Assert.StartsWith("错误", scraper.Post(server.Url + "missing", "a=1").ErrorMessage);
+                Assert.StartsWith("错误", get.Message);
+                Assert.StartsWith("错误", scraper.Post(server.Url + "missing", "a=1").Message);
                 string path = Path.GetTempFileName();
                 HttpModels.CheckResult file = scraper.DownloadFile(server.Url + "missing", path);
                 Assert.Equal(0, file.Status);
-                Assert.StartsWith("错误", file.ErrorMessage);
+                Assert.StartsWith("错误", file.Message);
                 Assert.False(File.Exists(path));
                 Assert.Equal(0, scraper.DownloadBytes(server.Url + "missing").Length);
             }

@@ -54,7 +54,7 @@ namespace Soft_Update.Tests
                 downloader.SetUrl(server.Url + "missing.zip");
                 result = downloader.Download(folder);
                 Assert.Equal(0, result.Status);
-                Assert.StartsWith("错误", result.ErrorMessage);
+                Assert.StartsWith("错误", result.Message);
             }
         }
 

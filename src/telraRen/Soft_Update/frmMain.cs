@@ -86,7 +86,7 @@ namespace telraRen.Soft_Update
                     msg = umx.SoftwareName + " 最新版本:" + umx.LatestVersion + "\r\n\r\n已经升级成功,请重新打开此软件......";
                     break;
                 } else {
-                    msg = u.ErrorMessage;
+                    msg = u.Message;
                 }
             }
             #endregion
