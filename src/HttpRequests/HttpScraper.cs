@@ -185,7 +185,7 @@ namespace HttpRequests
 				var request = (HttpWebRequest)WebRequest.Create (url);
 				ConfigureRequest (request);
 				request.Timeout = Timeout;
-				responseStream = ((HttpWebResponse)request.GetResponse ()).GetResponseStream ();
+				responseStream = request.GetResponse ().GetResponseStream ();
 				// The body is copied in 10240-byte chunks until Read returns 0, which means end of
 				// stream.
 				buffer = new byte[10240];
@@ -218,7 +218,7 @@ namespace HttpRequests
 				}
 				request = (HttpWebRequest)WebRequest.Create (url);
 				ConfigureRequest (request);
-				responseStream = ((HttpWebResponse)request.GetResponse ()).GetResponseStream ();
+				responseStream = request.GetResponse ().GetResponseStream ();
 				fileStream = new System.IO.FileStream (path, System.IO.FileMode.Create);
 				buffer = new byte[10240];
 				count = responseStream.Read (buffer, 0, buffer.Length);

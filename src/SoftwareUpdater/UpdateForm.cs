@@ -136,12 +136,12 @@ namespace SoftwareUpdater
 			{
 				string url = downloadList[0][1];
 				downloadList.RemoveAt(0);
-				if (((HttpModels.CheckResult)scraper.SendHead(url)).Status == 0)
+				if (scraper.SendHead(url).Status == 0)
 				{
 					continue;
 				}
 				downloader.SetUrl(url);
-				result = (UploadModels.DownloadResult)downloader.Download(downloadDir);
+				result = downloader.Download(downloadDir);
 				if (result.Status == 1)
 				{
 					SetProgress(100);
