@@ -27,7 +27,6 @@ namespace HttpRequests
 			// may be up to 8192 bytes.
 			Cookies = new CookieContainer(600, 40, 8192);
 			KeepAlive = true;
-			return;
 		}
 		public HttpScraper (Encoding encoding)
 		{
@@ -36,7 +35,6 @@ namespace HttpRequests
 			Cookies = new CookieContainer(600, 40, 8192);
 			KeepAlive = true;
 			TextEncoding = encoding;
-			return;
 		}
 		private void ConfigureRequest (System.Net.HttpWebRequest request)
 		{
@@ -58,7 +56,6 @@ namespace HttpRequests
 				request.Proxy = Proxy;
 			}
 			request.KeepAlive = KeepAlive;
-			return;
 		}
 		public HttpModels.CheckResult SendHead (string url)
 		{

@@ -106,8 +106,7 @@ namespace SoftwareUpdater
 			{
 				try
 				{
-					Stream stream = fileInfo.OpenWrite();
-					stream.Close();
+					fileInfo.OpenWrite().Close();
 				}
 				catch
 				{

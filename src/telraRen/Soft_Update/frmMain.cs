@@ -56,7 +56,7 @@ namespace telraRen.Soft_Update
             FileInfo fmif = new FileInfo(umx.MainFile);
             if(fmif.Exists) {
                 try {
-                    FileStream ofs = fmif.OpenWrite(); ofs.Close();
+                    fmif.OpenWrite().Close();
                 } catch {
                     MessageBox.Show("当前要更新的内容正在使用中,请关闭那些程序后再开始更新."); return;
                 }
@@ -91,11 +91,8 @@ namespace telraRen.Soft_Update
             }
             #endregion
             #region finally
-            bool flag = true;
-            if (flag) {
-                if (File.Exists(u.FilePath)) File.Delete(u.FilePath);
-                if (File.Exists(umx.ConfigFile)) File.Delete(umx.ConfigFile);
-            }
+            if (File.Exists(u.FilePath)) File.Delete(u.FilePath);
+            if (File.Exists(umx.ConfigFile)) File.Delete(umx.ConfigFile);
             MessageBox.Show(msg, "更新情况", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             Application.Exit();
             #endregion
